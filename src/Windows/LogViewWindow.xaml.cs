@@ -36,7 +36,7 @@ namespace HVisuPro.Windows
             // warning below only informs and blocks nothing.
             InitializeFileds();
 
-            if (!UserSettings.ActiveModules.Contains(HVisuProModul.Log))
+            if (!AppSettings.UserSettings.ActiveModules.Contains(HVisuProModul.Log))
             {
                 MessageBox.Show("Pro správnou funkci aktivujte tento modul v nastavení aplikace.", "UPOZORNĚNÍ", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
@@ -182,7 +182,7 @@ namespace HVisuPro.Windows
         {
             // This checks the licence, not the user's active modules, unlike the Log check in the
             // constructor.
-            if (License.AvailableModules.Contains(HVisuProModul.Visualization))
+            if (AppSettings.License.AvailableModules.Contains(HVisuProModul.Visualization))
             {
                 if (VerifyDataSelection())
                 {

@@ -138,7 +138,7 @@ namespace HVisuPro.Windows
 
             // The end-of-run record is written only while the Log module is active, matching what
             // the log viewer will later list.
-            if( UserSettings.ActiveModules.Contains(HVisuProModul.Log))
+            if( AppSettings.UserSettings.ActiveModules.Contains(HVisuProModul.Log))
             {
                 // Zalogovat ukonceni aplikace
                 DeviceDatabase.CreateLog(DeviceLogRowType.EndLogging);

@@ -12,7 +12,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Imaging;
-using static HVisuPro.Logic.Domain;
+using HVisuPro.Logic.Domain;
 
 namespace HVisuPro.Windows
 {
