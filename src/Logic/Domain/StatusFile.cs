@@ -327,8 +327,8 @@ namespace HVisuPro.Logic.Domain
 
         public List<DeviceAlarm> ValidAlarms()
         {
-            // Throws when dataSource is null or has no "Alarms" key.
-            return dataSource["Alarms"].ToObject<List<DeviceAlarm>>();
+            // Empty when dataSource is null or has no "Alarms" key.
+            return dataSource?["Alarms"]?.ToObject<List<DeviceAlarm>>() ?? new List<DeviceAlarm>();
         }
 
         /// <summary>
@@ -338,8 +338,9 @@ namespace HVisuPro.Logic.Domain
         /// <returns>Variable value</returns>
         public object GetValue(string variableName)
         {
-            // Returns the JToken itself, not a plain CLR value, or null when the name is missing.
-            return dataSource[variableName];
+            // Returns the JToken itself, not a plain CLR value, or null when the name or dataSource
+            // is missing.
+            return dataSource?[variableName];
         }
 
         /// <summary>
