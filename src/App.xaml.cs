@@ -67,7 +67,7 @@ namespace HVisuPro
             if (Process.GetProcesses().Where(p => p.ProcessName == proc.ProcessName).Count() > 1)
             {
                 MessageBox.Show("Already an instance is running...", "INFORMACE", MessageBoxButton.OK, MessageBoxImage.Information);
-                Application.Current.Shutdown();
+                Environment.Exit(0);
             }
         }
     }

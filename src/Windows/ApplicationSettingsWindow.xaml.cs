@@ -52,7 +52,7 @@ namespace HVisuPro.Windows
             // -1 and nothing is selected.
             Culture.SelectedIndex = availableCultures.IndexOf(availableCultures.Where(ac => ac.Name == AppSettings.UserSettings.Culture).FirstOrDefault());
             // The handler is attached after the initial selection is set, so the warning appears
-            // only when the user changes the language.
+            // only when the user first changes the language.
             Culture.SelectionChanged += Culture_SelectionChanged;
         }
 
@@ -88,9 +88,10 @@ namespace HVisuPro.Windows
                 Padding = new Thickness(1),
                 Margin = new Thickness(2)
             };
-            // The warning goes into row 2 of CultureGrid, below the combo box, and each change of
-            // selection registers another warning TextBlock there.
+            // The warning goes into row 2 of CultureGrid, below the combo box, once: the handler is
+            // detached after it.
             WPFHelper.RegisterElementToGrid(CultureGrid, 2, 0, warning);
+            Culture.SelectionChanged -= Culture_SelectionChanged;
         }
 
         /// <summary>
@@ -114,8 +115,9 @@ namespace HVisuPro.Windows
                 foreach (TextBox number in numbers)
                 {
                     // TryParse already rejects text that is not a uint, so Convert.ToUInt32 runs
-                    // only on text that parses, and it is there to reject zero.
-                    if (!uint.TryParse(number.Text, out uint result) || Convert.ToUInt32(number.Text) == 0)
+                    // only on text that parses, and it is there to reject zero; the value must fit an
+                    // int.
+                    if (!uint.TryParse(number.Text, out uint result) || Convert.ToUInt32(number.Text) == 0 || result > int.MaxValue)
                     {
                         // The Tag set in the XAML gives the field label used in the error message.
                         throw new Exception("Neplatná hodnota v poli " + number.Tag?.ToString());
@@ -124,9 +126,6 @@ namespace HVisuPro.Windows
 
                 //Uložení nastavení
                 AppSettings.UserSettings.Culture = availableCultures[Culture.SelectedIndex].Name;
-                // Validation checked the uint range but Convert.ToInt32 is used here, so a value
-                // above Int32.MaxValue passes validation and then throws, which ends in the catch
-                // block.
                 AppSettings.UserSettings.CommunicationTimeoutPing = Convert.ToInt32(Ping.Text);
                 AppSettings.UserSettings.CommunicationTimeoutPort = Convert.ToInt32(Port.Text);
                 AppSettings.UserSettings.CommunicationTimeoutStatusFile = Convert.ToInt32(Status.Text);
@@ -154,10 +153,11 @@ namespace HVisuPro.Windows
                 }
                 else
                 {
-                    // EndLogging is written on every save while Log is unticked, including when
-                    // Log was already inactive.
-                    AppSettings.UserSettings.ActiveModules.Remove(HVisuProModul.Log);
-                    DeviceDatabase.CreateLog(DeviceLogRowType.EndLogging);
+                    // EndLogging is written only when Log goes from active to inactive.
+                    if (AppSettings.UserSettings.ActiveModules.Remove(HVisuProModul.Log))
+                    {
+                        DeviceDatabase.CreateLog(DeviceLogRowType.EndLogging);
+                    }
                 }
 
                 if (Module_Notification.IsChecked == true)

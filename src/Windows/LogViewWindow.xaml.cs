@@ -186,8 +186,8 @@ namespace HVisuPro.Windows
             {
                 if (VerifyDataSelection())
                 {
-                    // Keyed by timestamp: two selected rows with the same TimeStamp make Add
-                    // throw.
+                    // Keyed by timestamp: of two selected rows with the same TimeStamp, the one with
+                    // a status file is kept.
                     var log = new Dictionary<DateTime, StatusFile>();
                     foreach (DeviceLogRow logRow in LogViewDataGrid.SelectedItems)
                     {
@@ -198,7 +198,7 @@ namespace HVisuPro.Windows
                         {
                             statusFile = new StatusFile(logRow.StatusFileFormat, logRow.StatusFileContent);
                         }
-                        log.Add(logRow.TimeStamp, statusFile);
+                        log[logRow.TimeStamp] = statusFile ?? log.GetValueOrDefault(logRow.TimeStamp);
                     }
 
                     var visWindow = new VisualisationWindow(_deviceID, log) { Owner = this };
@@ -241,8 +241,11 @@ namespace HVisuPro.Windows
                     }
                 }
                 // Brings the first selected row into view; when nothing matched, SelectedItem is
-                // null.
-                LogViewDataGrid.ScrollIntoView(LogViewDataGrid.SelectedItem);
+                // null and there is nothing to show.
+                if (LogViewDataGrid.SelectedItem != null)
+                {
+                    LogViewDataGrid.ScrollIntoView(LogViewDataGrid.SelectedItem);
+                }
             }
             else
             {

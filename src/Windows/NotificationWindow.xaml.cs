@@ -3,6 +3,7 @@ using HVisuPro.Logic.Domain;
 using LiteDB;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -143,6 +144,7 @@ namespace HVisuPro.Windows
                     var col = db.GetCollection<EventDefinition>("EventDefinition");
 
                     notificationsToRemvoe.ForEach(n => col.Delete(n));
+                    notificationsToRemvoe.Clear();
                 }
             }
             catch (Exception ex)
@@ -438,7 +440,7 @@ namespace HVisuPro.Windows
                         }
                         break;
                     case TypeCode.Double:
-                        if (!double.TryParse(((TextBox)WPFHelper.GetElement(NotificationGrid, row, "value")).Text.Replace(',', '.'), out double d))
+                        if (!double.TryParse(((TextBox)WPFHelper.GetElement(NotificationGrid, row, "value")).Text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double d))
                         {
                             throw new Exception($"Neplatná hodnota v poli Hodnota na \u0159\u00E1dku {row}");
                         }

@@ -28,9 +28,9 @@ namespace HVisuPro.Windows
             if (AppSettings.UserSettings.SmtpServerAuthentication == true)
             {
                 SmtpAuthentication.IsChecked = true;
-                // The username is loaded only when authentication is on; the stored password is
-                // never loaded back into the password box.
+                // The username and the password are loaded only when authentication is on.
                 SmtpUsername.Text = AppSettings.UserSettings.SmtpServerUsername;
+                SmtpPassword.Password = AppSettings.UserSettings.SmtpServerPassword;
             }
         }
 
@@ -67,17 +67,15 @@ namespace HVisuPro.Windows
         /// <param name="e">Data události</param>
         private void Save_Click(object sender, RoutedEventArgs e)
         {
-            // Only the port is validated: it must be a non-negative whole number, and zero is
-            // accepted, unlike the timeouts in the application settings.
-            if (!uint.TryParse(SmtpPort.Text, out uint result))
+            // Only the port is validated: it must be a non-negative whole number that fits an int,
+            // and zero is accepted, unlike the timeouts in the application settings.
+            if (!uint.TryParse(SmtpPort.Text, out uint result) || result > int.MaxValue)
             {
                 MessageBox.Show("Neplatná hodnota v poli Port", "CHYBA", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return;
             }
 
             AppSettings.UserSettings.SmtpServerAddress = SmtpAddress.Text;
-            // A value above Int32.MaxValue passes the uint check but makes Convert.ToInt32 throw,
-            // and this handler has no catch.
             AppSettings.UserSettings.SmtpServerPort = Convert.ToInt32(SmtpPort.Text);
             // IsChecked.Value assumes the check boxes are two-state; an indeterminate state would
             // throw here.
@@ -85,8 +83,7 @@ namespace HVisuPro.Windows
             AppSettings.UserSettings.SmtpServerSender = SmtpSender.Text;
             AppSettings.UserSettings.SmtpServerAuthentication = SmtpAuthentication.IsChecked.Value;
             AppSettings.UserSettings.SmtpServerUsername = SmtpUsername.Text;
-            // The password is written as typed; if the box was left empty, an empty password
-            // replaces the stored one.
+            // The password box holds the stored password unless the user changed or cleared it.
             AppSettings.UserSettings.SmtpServerPassword = SmtpPassword.Password;
             AppSettings.UserSettings.SaveToDatabase();
             MessageBox.Show("Úspěšně uloženo.", "ÚSPĚCH", MessageBoxButton.OK, MessageBoxImage.Asterisk);

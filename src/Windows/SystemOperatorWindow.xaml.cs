@@ -185,9 +185,9 @@ namespace HVisuPro.Windows
 
                 using (LiteDatabase db = new LiteDatabase(AppSettings.DbConnectionString))
                 {
-                    // Queued deletions run after inserts and updates. toDelete is not cleared
-                    // after a save, so the same ids are deleted again on the next save.
+                    // Queued deletions run after inserts and updates, once.
                     toDelete.ForEach(so => db.GetCollection<SystemOperator>("SystemOperator").Delete(so));
+                    toDelete.Clear();
                 }              
             }
             catch (Exception exception)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using HVisuPro.Logic;
 using HVisuPro.Logic.ActivityUnits;
 using HVisuPro.Logic.Domain;
@@ -92,6 +93,29 @@ namespace HVisuPro.Tests
             Check();
             AppSettings.UserSettings.SmtpServerPort = smtpServer.Port;
             Check();
+
+            Assert.Single(smtpServer.Messages);
+        }
+
+        /// <summary>
+        /// The notification window stores a decimal value with a point, whatever the culture.
+        /// </summary>
+        [Fact]
+        public void DecimalValueHoldsUnderACommaCulture()
+        {
+            Define(104, "Temperature", TypeCode.Double, "70.5");
+            Serve(80);
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("cs-CZ");
+            try
+            {
+                Check();
+                Check();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
 
             Assert.Single(smtpServer.Messages);
         }

@@ -3,6 +3,7 @@ using HVisuPro.Logic.Domain;
 using LiteDB;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace HVisuPro.Logic.Domain
@@ -155,7 +156,7 @@ namespace HVisuPro.Logic.Domain
                                     // Hysteresis lowers the threshold and switches the comparison
                                     // to Double. Example: Value 50 with Hysteresis 2 compares
                                     // against 48.
-                                    Double ValueAndHysteresisDiff = Convert.ToDouble(CompareValue);
+                                    Double ValueAndHysteresisDiff = Convert.ToDouble(CompareValue, CultureInfo.InvariantCulture);
                                     CompareValue = ValueAndHysteresisDiff - (Hysteresis ?? null);
                                     CompareType = TypeCode.Double;
                                 }

@@ -2,6 +2,7 @@ using LiteDB;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace HVisuPro.Logic.Domain
@@ -277,16 +278,16 @@ namespace HVisuPro.Logic.Domain
                         switch (EqualityOperator)
                         {
                             case ("eq"):
-                                result = Convert.ToDouble(dataSource[VariableName]) == Convert.ToDouble(Value);
+                                result = Convert.ToDouble(dataSource[VariableName]) == Convert.ToDouble(Value, CultureInfo.InvariantCulture);
                                 break;
                             case ("ne"):
-                                result = Convert.ToDouble(dataSource[VariableName]) != Convert.ToDouble(Value);
+                                result = Convert.ToDouble(dataSource[VariableName]) != Convert.ToDouble(Value, CultureInfo.InvariantCulture);
                                 break;
                             case ("lt"):
-                                result = Convert.ToDouble(dataSource[VariableName]) < Convert.ToDouble(Value);
+                                result = Convert.ToDouble(dataSource[VariableName]) < Convert.ToDouble(Value, CultureInfo.InvariantCulture);
                                 break;
                             case ("gt"):
-                                result = Convert.ToDouble(dataSource[VariableName]) > Convert.ToDouble(Value);
+                                result = Convert.ToDouble(dataSource[VariableName]) > Convert.ToDouble(Value, CultureInfo.InvariantCulture);
                                 break;
                         }
                         break;
