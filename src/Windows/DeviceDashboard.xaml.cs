@@ -98,7 +98,7 @@ namespace HVisuPro.Windows
             Grid.SetColumn(tbkDeviceName, 0);
 
             // komunikační status
-            Button btnComunnication = new Button
+            Button btnCommunication = new Button
             {
                 Name = "communicationStatus",
                 Content = $"{Resources.Resources.Dashboard_Button_StatusDetection}...",
@@ -109,10 +109,10 @@ namespace HVisuPro.Windows
             };
             // The button stays disabled until UpdateDeviceStatus sets a status, so this handler
             // cannot fire before LastStatus is filled.
-            btnComunnication.Click += CommunicationStatusOnClick;
-            dashboard.Children.Add(btnComunnication);
-            Grid.SetRow(btnComunnication, row);
-            Grid.SetColumn(btnComunnication, 1);
+            btnCommunication.Click += CommunicationStatusOnClick;
+            dashboard.Children.Add(btnCommunication);
+            Grid.SetRow(btnCommunication, row);
+            Grid.SetColumn(btnCommunication, 1);
 
             // informace o pracovním bodě zařízení
             TextBlock tbkWorkingPoint = new TextBlock

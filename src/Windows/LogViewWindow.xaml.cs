@@ -34,7 +34,7 @@ namespace HVisuPro.Windows
 
             // The grid and the date pickers are filled even when the Log module is inactive; the
             // warning below only informs and blocks nothing.
-            InitializeFileds();
+            InitializeFields();
 
             if (!AppSettings.UserSettings.ActiveModules.Contains(HVisuProModul.Log))
             {
@@ -46,7 +46,7 @@ namespace HVisuPro.Windows
         /// Reloads the grid from the database and resets both pickers to the oldest and newest
         /// record. Delete calls it again, so the selection is lost after each reload.
         /// </summary>
-        private void InitializeFileds()
+        private void InitializeFields()
         {
             LogViewDataGrid.ItemsSource = null;
             LogViewDataGrid.Items.Refresh();
@@ -272,7 +272,7 @@ namespace HVisuPro.Windows
                     }
                     // The grid is rebuilt from the database so deleted rows disappear and the
                     // picker limits follow the remaining records.
-                    InitializeFileds();
+                    InitializeFields();
                 }
             }
         }

@@ -29,7 +29,7 @@ namespace HVisuPro.Windows
         private string[] fields = new string[] {"notificationID", "variables", "equality", "value", "currentValue", "hysteresis", "time", "action", "operators", "description", "remove"};
         private Dictionary<string, TypeCode> deviceVariables;
         private List<SystemOperator> systemOperators;
-        private List<int> notificationsToRemvoe = new List<int>();
+        private List<int> notificationsToRemove = new List<int>();
 
         public NotificationWindow(Device device)
         {
@@ -39,7 +39,7 @@ namespace HVisuPro.Windows
 
             this.InitializeCurrentStatusFile();
             this.InitializeVariables(device);
-            this.InitializeOperatores();
+            this.InitializeOperators();
             this.InitializeExistingNotifications();
 
             if (!AppSettings.UserSettings.ActiveModules.Contains(HVisuProModul.Notification))
@@ -80,7 +80,7 @@ namespace HVisuPro.Windows
             }
         }
 
-        private void InitializeOperatores()
+        private void InitializeOperators()
         {
             using (var db = new LiteDatabase(AppSettings.DbConnectionString))
             {
@@ -116,7 +116,7 @@ namespace HVisuPro.Windows
             TextBox textBox = (TextBox)WPFHelper.GetElement(NotificationGrid, row, "notificationID");
             if (textBox != null)
             {
-                notificationsToRemvoe.Add(Convert.ToInt32(textBox.Text));
+                notificationsToRemove.Add(Convert.ToInt32(textBox.Text));
             }
 
             WPFHelper.RemoveElements(NotificationGrid, fields, row);
@@ -143,8 +143,8 @@ namespace HVisuPro.Windows
                 {
                     var col = db.GetCollection<EventDefinition>("EventDefinition");
 
-                    notificationsToRemvoe.ForEach(n => col.Delete(n));
-                    notificationsToRemvoe.Clear();
+                    notificationsToRemove.ForEach(n => col.Delete(n));
+                    notificationsToRemove.Clear();
                 }
             }
             catch (Exception ex)

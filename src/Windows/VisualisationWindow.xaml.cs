@@ -55,7 +55,7 @@ namespace HVisuPro.Windows
         /// Adds one line series with one point per snapshot, in time order, so it lines up with
         /// Labels.
         /// </summary>
-        private void BuildCharSerie(string variableName)
+        private void BuildChartSeries(string variableName)
         {
             var values = new ChartValues<double>();
             List<double> _values = new List<double>();
@@ -90,20 +90,20 @@ namespace HVisuPro.Windows
         /// </summary>
         private void InitializeVariables()
         {
-            List<string> _availableVariables = new List<string>();
+            List<string> availableVariables = new List<string>();
 
             foreach (var sf in _statusFiles.Where(sf => sf.Value != null))
             {
                 foreach (var kvp in sf.Value.Variables.Where(v => v.Value == TypeCode.Double || v.Value == TypeCode.Int32))
                 {
-                    if (!_availableVariables.Contains(kvp.Key))
+                    if (!availableVariables.Contains(kvp.Key))
                     {
-                        _availableVariables.Add(kvp.Key);
+                        availableVariables.Add(kvp.Key);
                     }
                 }
             }
 
-            this._availableVariables = _availableVariables.ToArray();
+            this._availableVariables = availableVariables.ToArray();
         }
 
         private void WriteAvailableVariables()
@@ -143,7 +143,7 @@ namespace HVisuPro.Windows
             // the name twice.
             addedVariableCatalog.Add(variableName);
 
-            BuildCharSerie(variableName);
+            BuildChartSeries(variableName);
         }
 
         private void VariableUnChecked(object sender, RoutedEventArgs e)
