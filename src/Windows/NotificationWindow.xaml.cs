@@ -190,7 +190,7 @@ namespace HVisuPro.Windows
                     Name = "notificationID",
                     Text = eventDefinition.Id.ToString(),
                     Visibility = Visibility.Hidden,
-                    Tag = (int)row
+                    Tag = row
                 };
                 WPFHelper.RegisterElementToGrid(NotificationGrid, row, 0, hiddenNotificationIdTextBox);
             }
@@ -200,7 +200,7 @@ namespace HVisuPro.Windows
             {
                 Name = "variables",
                 ItemsSource = deviceVariables.Keys,
-                Tag = (int)row,
+                Tag = row,
                 Margin = new Thickness(1)
             };
             if (eventDefinition != null && deviceVariables.ContainsKey(eventDefinition.VariableName))
@@ -219,7 +219,7 @@ namespace HVisuPro.Windows
                 Name = "remove",
                 Content = "Odstranit",
                 Margin = new Thickness(1),
-                Tag = (int)row
+                Tag = row
             };
             removeButton.Click += Remove_Click;
             WPFHelper.RegisterElementToGrid(NotificationGrid, row, 9, removeButton);
@@ -242,7 +242,7 @@ namespace HVisuPro.Windows
                 var equalityDropDown = new ComboBox()
                 {
                     Name = "equality",
-                    Tag = (int)row,
+                    Tag = row,
                     ItemsSource = StatusFile.EqualityOperators.Where(eo => eo.ValidDataType.Contains(eventDefinition.VariableDataType)).Select(eo => eo.Name),
                     SelectedIndex = StatusFile.EqualityOperators.IndexOf(StatusFile.EqualityOperators.Where(eo => eo.ID == eventDefinition.Equality).FirstOrDefault()), // Ke spravnemu radku
                     Margin = new Thickness(1)
@@ -252,7 +252,7 @@ namespace HVisuPro.Windows
                 var textBox = new TextBox()
                 {
                     Name = "value",
-                    Tag = (int)row,
+                    Tag = row,
                     Margin = new Thickness(1),
                     Text = eventDefinition.Value.ToString()
                 };
@@ -264,7 +264,7 @@ namespace HVisuPro.Windows
                     var currentValueTextBox = new TextBox()
                     {
                         Name = "currentValue",
-                        Tag = (int)row,
+                        Tag = row,
                         Margin = new Thickness(1),
                         Text = _currentStatusFile.GetValue(eventDefinition.VariableName).ToString(),
                         IsReadOnly = true,
@@ -282,7 +282,7 @@ namespace HVisuPro.Windows
                 {
                     Name = "hysteresis",
                     Text = eventDefinition.Hysteresis.ToString(),
-                    Tag = (int)row,
+                    Tag = row,
                     Margin = new Thickness(1)
                 };
                 WPFHelper.RegisterElementToGrid(NotificationGrid, row, 4, hysteresisTextBox);
@@ -293,7 +293,7 @@ namespace HVisuPro.Windows
             {
                 Name = "time",
                 Text = eventDefinition.Time.ToString(),
-                Tag = (int)row,
+                Tag = row,
                 Margin = new Thickness(1)
             };
             WPFHelper.RegisterElementToGrid(NotificationGrid, row, 5, timeTextBox);
@@ -302,7 +302,7 @@ namespace HVisuPro.Windows
             var comboBoxActions = new ComboBox()
             {
                 Name = "action",
-                Tag = (int)row,
+                Tag = row,
                 ItemsSource = new List<string> { "Odeslat e-mail" },
                 SelectedIndex = 0,
                 Margin = new Thickness(1),
@@ -316,7 +316,7 @@ namespace HVisuPro.Windows
             var comboBoxOperators = new ComboBox()
             {
                 Name = "operators",
-                Tag = (int)row,
+                Tag = row,
                 ItemsSource = operatorsList,
                 Margin = new Thickness(1)
             };
@@ -335,7 +335,7 @@ namespace HVisuPro.Windows
             {
                 Name = "description",
                 Text = eventDefinition.Description,
-                Tag = (int)row,
+                Tag = row,
                 Margin = new Thickness(1)
             };
             WPFHelper.RegisterElementToGrid(NotificationGrid, row, 8, descriptionTextBox);

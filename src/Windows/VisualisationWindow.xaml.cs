@@ -58,7 +58,6 @@ namespace HVisuPro.Windows
         private void BuildChartSeries(string variableName)
         {
             var values = new ChartValues<double>();
-            List<double> _values = new List<double>();
 
             foreach (var sf in _statusFiles.OrderBy(sf => sf.Key))
             {
@@ -66,15 +65,13 @@ namespace HVisuPro.Windows
                 // still equals the label count.
                 if (sf.Value != null && sf.Value.Variables.ContainsKey(variableName))
                 {
-                    _values.Add(Convert.ToDouble(sf.Value.GetValue(variableName)));
+                    values.Add(Convert.ToDouble(sf.Value.GetValue(variableName)));
                 }
                 else
                 {
-                    _values.Add(double.NaN);
+                    values.Add(double.NaN);
                 }
             }
-
-            values.AddRange(_values);
 
             SeriesCollection.Add(
                 new LineSeries()

@@ -24,7 +24,7 @@ namespace HVisuPro.Windows
         /// </summary>
         public static FrameworkElement GetElement(Grid grid, int tag, string name)
         {
-            return grid.Children.Cast<UIElement>().Where(ui => (ui is FrameworkElement) && ((FrameworkElement)ui).Tag != null && ((int)((FrameworkElement)ui).Tag) == tag && ((FrameworkElement)ui).Name == name).FirstOrDefault() as FrameworkElement; ;
+            return grid.Children.Cast<UIElement>().Where(ui => ui is FrameworkElement element && element.Tag != null && (int)element.Tag == tag && element.Name == name).FirstOrDefault() as FrameworkElement;
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace HVisuPro.Windows
             //smazat jen elementy s tagem, protoze v gridu jsou pouzite i jine elementy
             for (int i = grid.Children.Count - 1; i >= 0; i--)
             {
-                if (grid.Children[i] is FrameworkElement && ((FrameworkElement)grid.Children[i]).Tag != null)
+                if (grid.Children[i] is FrameworkElement element && element.Tag != null)
                 {
                     grid.Children.RemoveAt(i);
                 }

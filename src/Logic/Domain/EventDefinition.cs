@@ -157,7 +157,7 @@ namespace HVisuPro.Logic.Domain
                                     // to Double. Example: Value 50 with Hysteresis 2 compares
                                     // against 48.
                                     Double ValueAndHysteresisDiff = Convert.ToDouble(CompareValue, CultureInfo.InvariantCulture);
-                                    CompareValue = ValueAndHysteresisDiff - (Hysteresis ?? null);
+                                    CompareValue = ValueAndHysteresisDiff - Hysteresis;
                                     CompareType = TypeCode.Double;
                                 }
                             }
